@@ -1,0 +1,44 @@
+using RentaRel.CustomActionApi.Interop;
+using RentaRel.CustomActionApi.Extensions;
+
+namespace RentaRel.MKSSource
+{
+    public class ActionLock : BaseAction
+    {
+        public override bool ValidateAction(ICustomActionValidateContext Context)
+        {
+            bool Result = true;
+            // check change package ID is not null
+            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("ChangePackageID")))
+            {
+                Context.SendValidationErrorMessage("Change Package ID", "A Change Package ID must be specified");
+                Result = false;
+            }
+            return Result;
+        }
+
+        public override string GetCommandName(ICustomActionExecuteContext Context)
+        {
+            return "lock";
+        }
+
+        public override void SetCommandArguments(ICustomActionExecuteContext Context, ICommandLineBuilder CommandLine)
+        {
+            // MKS2007 dont support this option
+            if (!IsUsingMKS2007(Context))
+            {
+                if (Context.Properties.PropertyAsBoolean("CreateBranch"))
+                    CommandLine.AddArgument("--branch", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                else
+                    CommandLine.AddArgument("--noBranch", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+            }
+            if (Context.Properties.PropertyAsBoolean("MarkAsWorkInProgress"))
+                CommandLine.AddArgument("--recordAsWorkInProgress", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+            else
+                CommandLine.AddArgument("--noRecordAsWorkInProgress", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+
+            AddToCommandLine(CommandLine, "--changePackageID", GetAndExpand(Context, "ChangePackageID"));
+            AddToCommandLine(CommandLine, string.Empty, GetAndExpand(Context, "Member"));
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using RentaRel.CustomActionApi.Interop;
+using RentaRel.CustomActionApi.Extensions;
+
+namespace RentaRel.MKSSource
+{
+    public class ActionUnlock : BaseAction
+    {
+        public override bool ValidateAction(ICustomActionValidateContext Context)
+        {
+            // nothing to validate
+            return true;
+        }
+
+        public override string GetCommandName(ICustomActionExecuteContext Context)
+        {
+            return "unlock";
+        }
+
+        public override void SetCommandArguments(ICustomActionExecuteContext Context, ICommandLineBuilder CommandLine)
+        {
+            if (Context.Properties.PropertyAsBoolean("BreakLocks"))
+                CommandLine.AddArgument("--breakLock", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+            else
+                CommandLine.AddArgument("--noBreakLock", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+
+            AddToCommandLine(CommandLine, string.Empty, GetAndExpand(Context, "Member"));
+        }
+    }
+}

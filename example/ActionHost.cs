@@ -55,7 +55,7 @@ namespace RentaRel.MKSSource.Example
             }
 
             string StartDir = Action.GetStartDir(Context);
-            Process Program = new Process();
+            using Process Program = new Process();
             Program.StartInfo = new ProcessStartInfo(Action.GetExecutablePath(Context), CommandLine.AsString())
             {
                 WorkingDirectory = string.IsNullOrEmpty(StartDir) ? Directory.GetCurrentDirectory() : StartDir,

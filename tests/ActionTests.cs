@@ -60,29 +60,29 @@ namespace RentaRel.MKSSource.Tests
 
         // Each job's whole command line, and the branches of the server settings, the extra options and MKS 2006 / 2007
         [Theory]
-        [InlineData("ActionAdd", "add --batch --author=Ann --description=\"New file\" --changePackageID=12:1 --closeCP --recurse --onExistingArchive=share main.c",
-            "File=main.c", "ChangePackageID=12:1", "Author=Ann", "MKSDescription=New file", "CloseChangePackage=true", "Recursive=true", "OnArchiveExist=Share")]
-        [InlineData("ActionAddLabel", "addlabel --batch --moveLabel --revision=1.2 --label=\"Release 1\" --noRecurse main.c",
-            "Label=Release 1", "Revision=1.2", "Member=main.c", "AllowMoving=true")]
-        [InlineData("ActionCheckIn", "ci --batch --description=Fixed --label=R1 --changePackageID=12:1 --noCloseCP --checkinUnchanged --noMoveLabel --Unlock --noRecurse main.c",
-            "Member=main.c", "ChangePackageID=12:1", "MKSDescription=Fixed", "Label=R1", "AllowUnchanged=true", "Unlock=true")]
-        [InlineData("ActionCheckOut", "co --batch --onLock=cancel --changePackageID=12:1 --overwriteChanged --lock --noRecurse main.c",
-            "Member=main.c", "ChangePackageID=12:1", "LockBehaviour=cancel", "OverwriteChanges=true", "LockMembers=true")]
+        [InlineData("ActionAdd", "add --batch --author=Ann --description=\"New file\" --changePackageID=12:1 --closeCP --recurse --onExistingArchive=share \"My Docs/main.c\"",
+            "File=My Docs/main.c", "ChangePackageID=12:1", "Author=Ann", "MKSDescription=New file", "CloseChangePackage=true", "Recursive=true", "OnArchiveExist=Share")]
+        [InlineData("ActionAddLabel", "addlabel --batch --moveLabel --revision=1.2 --label=\"Release 1\" --noRecurse \"My Docs/main.c\"",
+            "Label=Release 1", "Revision=1.2", "Member=My Docs/main.c", "AllowMoving=true")]
+        [InlineData("ActionCheckIn", "ci --batch --description=Fixed --label=R1 --changePackageID=12:1 --noCloseCP --checkinUnchanged --noMoveLabel --Unlock --noRecurse \"My Docs/main.c\"",
+            "Member=My Docs/main.c", "ChangePackageID=12:1", "MKSDescription=Fixed", "Label=R1", "AllowUnchanged=true", "Unlock=true")]
+        [InlineData("ActionCheckOut", "co --batch --onLock=cancel --changePackageID=12:1 --overwriteChanged --lock --noRecurse \"My Docs/main.c\"",
+            "Member=My Docs/main.c", "ChangePackageID=12:1", "LockBehaviour=cancel", "OverwriteChanges=true", "LockMembers=true")]
         [InlineData("ActionCheckpoint", "checkpoint --batch --author=Ann --description=\"Nightly build\" --label=N1 --Recurse --LabelMembers --state=Released",
             "MKSDescription=Nightly build", "Author=Ann", "Label=N1", "Recursive=true", "LabelMembers=true", "State=Released")]
         [InlineData("ActionCloseChangePackage", "closecp --batch --allowOrphanedDeferred --noReleaseLocks --removeWorkInProgress 12:1",
             "ChangePackageID=12:1", "AllowOrphans=true", "RemoveWorkInProgress=true")]
         [InlineData("ActionConnect", "connect --batch")]
-        [InlineData("ActionDeleteLabel", "deletelabel --batch --label=R1 --recurse main.c", "Label=R1", "Member=main.c", "Recursive=true")]
+        [InlineData("ActionDeleteLabel", "deletelabel --batch --label=R1 --recurse \"My Docs/main.c\"", "Label=R1", "Member=My Docs/main.c", "Recursive=true")]
         [InlineData("ActionDisconnect", "disconnect --batch --noConfirm")]
-        [InlineData("ActionDrop", "drop --batch --changePackageID=12:1 --noCloseCP -f main.c", "Member=main.c", "ChangePackageID=12:1")]
+        [InlineData("ActionDrop", "drop --batch --changePackageID=12:1 --noCloseCP -f \"My Docs/main.c\"", "Member=My Docs/main.c", "ChangePackageID=12:1")]
         [InlineData("ActionGeneric", "lock --batch --noBranch main.c", "MKSCommand=lock", "MKSCommandArguments=--noBranch main.c")]
         [InlineData("ActionLock", "lock --batch --branch --noRecordAsWorkInProgress --changePackageID=12:1 main.c", "ChangePackageID=12:1", "Member=main.c", "CreateBranch=true")]
         [InlineData("ActionOpenChangePackage", "opencp --batch 12:1", "ChangePackageID=12:1")]
-        [InlineData("ActionProjectAdd", "projectadd --batch --author=Ann --changePackageID=12:1 --closeCP --sourceFile=/src/main.c main.c",
-            "Member=main.c", "SourceFile=/src/main.c", "ChangePackageID=12:1", "Author=Ann", "CloseChangePackage=true")]
-        [InlineData("ActionProjectCheckIn", "projectci --batch --description=Fixed --label=R1 --changePackageID=12:1 --noCloseCP --differentNames --noBranch --sourceFile=/src/main.c main.c",
-            "Member=main.c", "SourceFile=/src/main.c", "ChangePackageID=12:1", "MKSDescription=Fixed", "Label=R1", "AllowDifferentNames=true")]
+        [InlineData("ActionProjectAdd", "projectadd --batch --author=Ann --changePackageID=12:1 --closeCP --sourceFile=/src/main.c \"My Docs/main.c\"",
+            "Member=My Docs/main.c", "SourceFile=/src/main.c", "ChangePackageID=12:1", "Author=Ann", "CloseChangePackage=true")]
+        [InlineData("ActionProjectCheckIn", "projectci --batch --description=Fixed --label=R1 --changePackageID=12:1 --noCloseCP --differentNames --noBranch --sourceFile=/src/main.c \"My Docs/main.c\"",
+            "Member=My Docs/main.c", "SourceFile=/src/main.c", "ChangePackageID=12:1", "MKSDescription=Fixed", "Label=R1", "AllowDifferentNames=true")]
         [InlineData("ActionResync", "resync --batch --includeDropped --noOverwriteChanged --overwriteUnchanged --noOverwriteIfPending --recurse main.c",
             "Member=main.c", "IncludeDroppedMembers=true", "OverwriteUnchanged=true", "Recursive=true")]
         [InlineData("ActionUnlock", "unlock --batch --breakLock main.c", "Member=main.c", "BreakLocks=true")]

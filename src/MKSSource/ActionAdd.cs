@@ -40,7 +40,7 @@ namespace RentaRel.MKSSource
             }
 
             // Add the file to the command line
-            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "File"), ArgQuoteType.QuoteNever);
+            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "File"), ArgQuoteType.QuoteCmd);
         }
 
         public override bool ValidateAction(ICustomActionValidateContext Context)

@@ -35,7 +35,7 @@ namespace RentaRel.MKSSource
             AddToCommandLine(CommandLine, "--revision", GetAndExpand(Context, "Revision"));
             AddToCommandLine(CommandLine, "--label", GetAndExpand(Context, "Label"));
             AddRecursion(CommandLine, Context.Properties.get_PropertyAsBoolean("Recursive"));
-            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteNever);
+            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteCmd);
         }
     }
 }

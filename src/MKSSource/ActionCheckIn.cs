@@ -77,7 +77,7 @@ namespace RentaRel.MKSSource
             AddRecursion(CommandLine, Context.Properties.get_PropertyAsBoolean("Recursive"));
 
             // Add the file to the command line
-            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteNever);
+            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteCmd);
         }
     }
 }

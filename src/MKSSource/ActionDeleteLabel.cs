@@ -25,7 +25,7 @@ namespace RentaRel.MKSSource
         {
             AddToCommandLine(CommandLine, "--label", GetAndExpand(Context, "Label"));
             AddRecursion(CommandLine, Context.Properties.get_PropertyAsBoolean("Recursive"));
-            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteNever);
+            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteCmd);
         }
     }
 }

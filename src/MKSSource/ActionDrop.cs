@@ -28,7 +28,7 @@ namespace RentaRel.MKSSource
             CommandLine.AddArgument("-f", string.Empty, ArgQuoteType.QuoteNever);
 
             // Add the file to the command line
-            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteNever);
+            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteCmd);
         }
 
         public override bool ValidateAction(ICustomActionValidateContext Context)

@@ -47,7 +47,7 @@ namespace RentaRel.MKSSource
                 CommandLine.AddArgument("--noCloseCP", string.Empty, ArgQuoteType.ArgQuoteType_Never);
 
             AddToCommandLine(CommandLine, "--sourceFile", GetAndExpand(Context, "SourceFile"));
-            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.ArgQuoteType_Never);
+            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteCmd);
         }
     }
 }

@@ -65,7 +65,7 @@ namespace RentaRel.MKSSource
                 CommandLine.AddArgument("--noBranch", string.Empty, ArgQuoteType.ArgQuoteType_Never);
 
             AddToCommandLine(CommandLine, "--sourceFile", GetAndExpand(Context, "SourceFile"));
-            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.ArgQuoteType_Never);
+            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteCmd);
         }
     }
 }

@@ -28,14 +28,14 @@ namespace RentaRel.MKSSource
             if (!IsUsingMKS2007(Context))
             {
                 if (Context.Properties.PropertyAsBoolean("CreateBranch"))
-                    CommandLine.AddArgument("--branch", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                    CommandLine.AddArgument("--branch", string.Empty, ArgQuoteType.QuoteNever);
                 else
-                    CommandLine.AddArgument("--noBranch", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                    CommandLine.AddArgument("--noBranch", string.Empty, ArgQuoteType.QuoteNever);
             }
             if (Context.Properties.PropertyAsBoolean("MarkAsWorkInProgress"))
-                CommandLine.AddArgument("--recordAsWorkInProgress", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--recordAsWorkInProgress", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noRecordAsWorkInProgress", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noRecordAsWorkInProgress", string.Empty, ArgQuoteType.QuoteNever);
 
             AddToCommandLine(CommandLine, "--changePackageID", GetAndExpand(Context, "ChangePackageID"));
             AddToCommandLine(CommandLine, string.Empty, GetAndExpand(Context, "Member"));

@@ -24,7 +24,7 @@ namespace RentaRel.MKSSource
 
         public override void SetCommandArguments(ICustomActionExecuteContext Context, ICommandLineBuilder CommandLine)
         {
-            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "ChangePackageID"), ArgQuoteType.ArgQuoteType_Never);
+            CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "ChangePackageID"), ArgQuoteType.QuoteNever);
         }
     }
 }

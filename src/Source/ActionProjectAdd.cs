@@ -42,9 +42,9 @@ namespace RentaRel.MKSSource
 
             AddToCommandLine(CommandLine, "--changePackageID", GetAndExpand(Context, "ChangePackageID"));
             if (Context.Properties.PropertyAsBoolean("CloseChangePackage"))
-                CommandLine.AddArgument("--closeCP", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--closeCP", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noCloseCP", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noCloseCP", string.Empty, ArgQuoteType.QuoteNever);
 
             AddToCommandLine(CommandLine, "--sourceFile", GetAndExpand(Context, "SourceFile"));
             CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteCmd);

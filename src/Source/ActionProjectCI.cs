@@ -50,19 +50,19 @@ namespace RentaRel.MKSSource
 
             AddToCommandLine(CommandLine, "--changePackageID", GetAndExpand(Context, "ChangePackageID"));
             if (Context.Properties.PropertyAsBoolean("CloseChangePackage"))
-                CommandLine.AddArgument("--closeCP", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--closeCP", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noCloseCP", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noCloseCP", string.Empty, ArgQuoteType.QuoteNever);
 
             if (Context.Properties.PropertyAsBoolean("AllowDifferentNames"))
-                CommandLine.AddArgument("--differentNames", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--differentNames", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noDifferentNames", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noDifferentNames", string.Empty, ArgQuoteType.QuoteNever);
 
             if (Context.Properties.PropertyAsBoolean("ForceBranch"))
-                CommandLine.AddArgument("--branch", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--branch", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noBranch", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noBranch", string.Empty, ArgQuoteType.QuoteNever);
 
             AddToCommandLine(CommandLine, "--sourceFile", GetAndExpand(Context, "SourceFile"));
             CommandLine.AddArgument(string.Empty, GetAndExpand(Context, "Member"), ArgQuoteType.QuoteCmd);

@@ -20,24 +20,24 @@ namespace RentaRel.MKSSource
         public override void SetCommandArguments(ICustomActionExecuteContext Context, ICommandLineBuilder CommandLine)
         {
             if (Context.Properties.PropertyAsBoolean("IncludeDroppedMembers"))
-                CommandLine.AddArgument("--includeDropped", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--includeDropped", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noIncludeDropped", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noIncludeDropped", string.Empty, ArgQuoteType.QuoteNever);
 
             if (Context.Properties.PropertyAsBoolean("OverwriteChanged"))
-                CommandLine.AddArgument("--overwriteChanged", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--overwriteChanged", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noOverwriteChanged", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noOverwriteChanged", string.Empty, ArgQuoteType.QuoteNever);
 
             if (Context.Properties.PropertyAsBoolean("OverwriteUnchanged"))
-                CommandLine.AddArgument("--overwriteUnchanged", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--overwriteUnchanged", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noOverwriteUnchanged", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noOverwriteUnchanged", string.Empty, ArgQuoteType.QuoteNever);
 
             if (Context.Properties.PropertyAsBoolean("OverwritePending"))
-                CommandLine.AddArgument("--overwriteIfPending", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--overwriteIfPending", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noOverwriteIfPending", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noOverwriteIfPending", string.Empty, ArgQuoteType.QuoteNever);
 
             AddRecursion(CommandLine, Context.Properties.PropertyAsBoolean("Recursive"));
 

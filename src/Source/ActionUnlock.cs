@@ -19,9 +19,9 @@ namespace RentaRel.MKSSource
         public override void SetCommandArguments(ICustomActionExecuteContext Context, ICommandLineBuilder CommandLine)
         {
             if (Context.Properties.PropertyAsBoolean("BreakLocks"))
-                CommandLine.AddArgument("--breakLock", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--breakLock", string.Empty, ArgQuoteType.QuoteNever);
             else
-                CommandLine.AddArgument("--noBreakLock", string.Empty, ArgQuoteType.ArgQuoteType_Never);
+                CommandLine.AddArgument("--noBreakLock", string.Empty, ArgQuoteType.QuoteNever);
 
             AddToCommandLine(CommandLine, string.Empty, GetAndExpand(Context, "Member"));
         }

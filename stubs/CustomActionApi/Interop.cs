@@ -6,8 +6,7 @@ namespace RentaRel.CustomActionApi.Interop
     public enum ArgQuoteType
     {
         QuoteNever,
-        QuoteCmd,
-        ArgQuoteType_Never = QuoteNever
+        QuoteCmd
     }
 
     // The kind of a log message

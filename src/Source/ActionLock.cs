@@ -1,5 +1,4 @@
 using RentaRel.CustomActionApi.Interop;
-using RentaRel.CustomActionApi.Extensions;
 
 namespace RentaRel.MKSSource
 {
@@ -9,7 +8,7 @@ namespace RentaRel.MKSSource
         {
             bool Result = true;
             // check change package ID is not null
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("ChangePackageID")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("ChangePackageID")))
             {
                 Context.SendValidationErrorMessage("Change Package ID", "A Change Package ID must be specified");
                 Result = false;
@@ -27,12 +26,12 @@ namespace RentaRel.MKSSource
             // MKS2007 dont support this option
             if (!IsUsingMKS2007(Context))
             {
-                if (Context.Properties.PropertyAsBoolean("CreateBranch"))
+                if (Context.Properties.get_PropertyAsBoolean("CreateBranch"))
                     CommandLine.AddArgument("--branch", string.Empty, ArgQuoteType.QuoteNever);
                 else
                     CommandLine.AddArgument("--noBranch", string.Empty, ArgQuoteType.QuoteNever);
             }
-            if (Context.Properties.PropertyAsBoolean("MarkAsWorkInProgress"))
+            if (Context.Properties.get_PropertyAsBoolean("MarkAsWorkInProgress"))
                 CommandLine.AddArgument("--recordAsWorkInProgress", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noRecordAsWorkInProgress", string.Empty, ArgQuoteType.QuoteNever);

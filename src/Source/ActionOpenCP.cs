@@ -1,5 +1,4 @@
 using RentaRel.CustomActionApi.Interop;
-using RentaRel.CustomActionApi.Extensions;
 
 namespace RentaRel.MKSSource
 {
@@ -9,7 +8,7 @@ namespace RentaRel.MKSSource
         {
             bool Result = true;
             // check change package ID is not null
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("ChangePackageID")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("ChangePackageID")))
             {
                 Context.SendValidationErrorMessage("Change Package ID", "A Change Package ID must be specified");
                 Result = false;

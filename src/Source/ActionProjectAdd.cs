@@ -1,5 +1,4 @@
 using RentaRel.CustomActionApi.Interop;
-using RentaRel.CustomActionApi.Extensions;
 
 namespace RentaRel.MKSSource
 {
@@ -9,20 +8,20 @@ namespace RentaRel.MKSSource
         {
             bool Result = true;
             // check member is not null
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("Member")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("Member")))
             {
                 Context.SendValidationErrorMessage("Member", "A member must be specified");
                 Result = false;
             }
 
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("SourceFile")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("SourceFile")))
             {
                 Context.SendValidationErrorMessage("Source File", "The source file must be specified");
                 Result = false;
             }
 
             // check change package ID is not null
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("ChangePackageID")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("ChangePackageID")))
             {
                 Context.SendValidationErrorMessage("Change Package ID", "The change package ID must be specified");
                 Result = false;
@@ -41,7 +40,7 @@ namespace RentaRel.MKSSource
             AddToCommandLine(CommandLine, "--description", GetAndExpand(Context, "MKSDescription"));
 
             AddToCommandLine(CommandLine, "--changePackageID", GetAndExpand(Context, "ChangePackageID"));
-            if (Context.Properties.PropertyAsBoolean("CloseChangePackage"))
+            if (Context.Properties.get_PropertyAsBoolean("CloseChangePackage"))
                 CommandLine.AddArgument("--closeCP", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noCloseCP", string.Empty, ArgQuoteType.QuoteNever);

@@ -1,5 +1,4 @@
 using RentaRel.CustomActionApi.Interop;
-using RentaRel.CustomActionApi.Extensions;
 
 namespace RentaRel.MKSSource
 {
@@ -9,27 +8,27 @@ namespace RentaRel.MKSSource
         {
             bool Result = true;
             // check members are not null
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("Member")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("Member")))
             {
                 Context.SendValidationErrorMessage("Member", "A member must be specified");
                 Result = false;
             }
 
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("SourceFile")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("SourceFile")))
             {
                 Context.SendValidationErrorMessage("Source File", "The source file must be specified");
                 Result = false;
             }
 
             // check change package ID is not null
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("ChangePackageID")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("ChangePackageID")))
             {
                 Context.SendValidationErrorMessage("Change Package ID", "The change package ID must be specified");
                 Result = false;
             }
 
             // check a description has been set
-            if (string.IsNullOrEmpty(Context.Properties.PropertyAsString("MKSDescription")))
+            if (string.IsNullOrEmpty(Context.Properties.get_PropertyAsString("MKSDescription")))
             {
                 Context.SendValidationErrorMessage("Description", "A description for the new revision must be specified");
                 Result = false;
@@ -49,17 +48,17 @@ namespace RentaRel.MKSSource
             AddToCommandLine(CommandLine, "--label", GetAndExpand(Context, "Label"));
 
             AddToCommandLine(CommandLine, "--changePackageID", GetAndExpand(Context, "ChangePackageID"));
-            if (Context.Properties.PropertyAsBoolean("CloseChangePackage"))
+            if (Context.Properties.get_PropertyAsBoolean("CloseChangePackage"))
                 CommandLine.AddArgument("--closeCP", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noCloseCP", string.Empty, ArgQuoteType.QuoteNever);
 
-            if (Context.Properties.PropertyAsBoolean("AllowDifferentNames"))
+            if (Context.Properties.get_PropertyAsBoolean("AllowDifferentNames"))
                 CommandLine.AddArgument("--differentNames", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noDifferentNames", string.Empty, ArgQuoteType.QuoteNever);
 
-            if (Context.Properties.PropertyAsBoolean("ForceBranch"))
+            if (Context.Properties.get_PropertyAsBoolean("ForceBranch"))
                 CommandLine.AddArgument("--branch", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noBranch", string.Empty, ArgQuoteType.QuoteNever);

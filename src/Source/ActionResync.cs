@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using RentaRel.CustomActionApi.Interop;
-using RentaRel.CustomActionApi.Extensions;
 
 namespace RentaRel.MKSSource
 {
@@ -19,27 +18,27 @@ namespace RentaRel.MKSSource
 
         public override void SetCommandArguments(ICustomActionExecuteContext Context, ICommandLineBuilder CommandLine)
         {
-            if (Context.Properties.PropertyAsBoolean("IncludeDroppedMembers"))
+            if (Context.Properties.get_PropertyAsBoolean("IncludeDroppedMembers"))
                 CommandLine.AddArgument("--includeDropped", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noIncludeDropped", string.Empty, ArgQuoteType.QuoteNever);
 
-            if (Context.Properties.PropertyAsBoolean("OverwriteChanged"))
+            if (Context.Properties.get_PropertyAsBoolean("OverwriteChanged"))
                 CommandLine.AddArgument("--overwriteChanged", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noOverwriteChanged", string.Empty, ArgQuoteType.QuoteNever);
 
-            if (Context.Properties.PropertyAsBoolean("OverwriteUnchanged"))
+            if (Context.Properties.get_PropertyAsBoolean("OverwriteUnchanged"))
                 CommandLine.AddArgument("--overwriteUnchanged", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noOverwriteUnchanged", string.Empty, ArgQuoteType.QuoteNever);
 
-            if (Context.Properties.PropertyAsBoolean("OverwritePending"))
+            if (Context.Properties.get_PropertyAsBoolean("OverwritePending"))
                 CommandLine.AddArgument("--overwriteIfPending", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noOverwriteIfPending", string.Empty, ArgQuoteType.QuoteNever);
 
-            AddRecursion(CommandLine, Context.Properties.PropertyAsBoolean("Recursive"));
+            AddRecursion(CommandLine, Context.Properties.get_PropertyAsBoolean("Recursive"));
 
             AddToCommandLine(CommandLine, string.Empty, GetAndExpand(Context, "Member"));
         }
@@ -47,7 +46,7 @@ namespace RentaRel.MKSSource
         protected override void ReadStdOut(ICustomActionExecuteContext Context, string Data)
         {
             // fail when a member was updated and the action is set to fail on updates
-            if ((Context.Properties.PropertyAsBoolean("FailIfUpdated")) &&
+            if ((Context.Properties.get_PropertyAsBoolean("FailIfUpdated")) &&
                (Regex.IsMatch(Data, ".*: checked out", RegexOptions.IgnoreCase)))
             {
                 FailAction = true;

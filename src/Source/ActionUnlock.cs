@@ -1,5 +1,4 @@
 using RentaRel.CustomActionApi.Interop;
-using RentaRel.CustomActionApi.Extensions;
 
 namespace RentaRel.MKSSource
 {
@@ -18,7 +17,7 @@ namespace RentaRel.MKSSource
 
         public override void SetCommandArguments(ICustomActionExecuteContext Context, ICommandLineBuilder CommandLine)
         {
-            if (Context.Properties.PropertyAsBoolean("BreakLocks"))
+            if (Context.Properties.get_PropertyAsBoolean("BreakLocks"))
                 CommandLine.AddArgument("--breakLock", string.Empty, ArgQuoteType.QuoteNever);
             else
                 CommandLine.AddArgument("--noBreakLock", string.Empty, ArgQuoteType.QuoteNever);
